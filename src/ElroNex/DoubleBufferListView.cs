@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace ElroNex
+{
+    /// <summary>
+    /// (SKELETON)
+    /// </summary>
+    public class DoubleBufferListView : ListView
+    {
+    }
+}
