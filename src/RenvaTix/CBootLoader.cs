@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace RenvaTix
 {
@@ -19,5 +20,7 @@ namespace RenvaTix
         public bool IsNeedReeonnect() { return false; }
         public int GetUID(byte[] uid) { return 0; }
         public int DownloadHexFile(string strFile, DownloadProgressDelegate progress) { return 0; }
+        /// Reads an Intel hex file into contiguous blocks keyed by start address; ATBLLIB.SUCCESS or ATBLLIB.INPUT_PARAMS_ERROR for a bad file.
+        internal static int ReadHexFile(string strFile, SortedList<uint, byte[]> lsBlocks) { return 0; }
     }
 }
