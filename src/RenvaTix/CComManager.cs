@@ -4,11 +4,57 @@ using System.Collections.Generic;
 namespace RenvaTix
 {
     /// <summary>
-    /// 端口管理 (SKELETON)
+    /// 端口管理: the interface type of the library and the list of links.
     /// </summary>
     public static class CComManager
     {
-        public static void SetInterfaceType(int nType) { }
-        public static List<CCom> getCom(int nNum) { return new List<CCom>(); }
+        private static int m_nInterfaceType = 0;
+        private static List<CCom> m_lsLastCom = new List<CCom>();
+
+        /// <summary>
+        /// 0 serial, 2 USB DFU, 3 and 4 I2C (through a serial port).
+        /// </summary>
+        public static void SetInterfaceType(int nType)
+        {
+            m_nInterfaceType = nType;
+            ATBLLIB.TARGET_SetComIntType((byte)nType);
+        }
+
+        /// <summary>
+        /// Serial and I2C types: the ports COM1..COMn that open, each left open (callers close
+        /// them). Ports of the previous listing that no caller has opened since are closed first,
+        /// so that a listing nobody took (the connection page's last refresh) does not hold them.
+        /// DFU: one link per device index 0..n-1, not opened, with no port name.
+        /// </summary>
+        public static List<CCom> getCom(int nNum)
+        {
+            List<CCom> lsCCom = new List<CCom>();
+            foreach (CCom obCCom in m_lsLastCom)
+            {
+                if (!obCCom.m_bOpenedByCaller)
+                {
+                    obCCom.Close();
+                }
+            }
+            for (int i = 0; i < nNum; i++)
+            {
+                CCom obCCom = new CCom();
+                obCCom.m_nType = m_nInterfaceType;
+                if (m_nInterfaceType == 2)
+                {
+                    obCCom.m_nPortNum = i;
+                    lsCCom.Add(obCCom);
+                    continue;
+                }
+                obCCom.m_nPortNum = i + 1;
+                obCCom.m_StrPortName = "COM" + (i + 1);
+                if (obCCom.OpenPort() == ATBLLIB.SUCCESS)
+                {
+                    lsCCom.Add(obCCom);
+                }
+            }
+            m_lsLastCom = lsCCom;
+            return lsCCom;
+        }
     }
 }
