@@ -14,7 +14,6 @@ namespace ElroNex.Tests
     /// HTBLLIB_PORTS when SetInterfaceType runs and the value has changed. The ports are above
     /// COM32, clear of those a connection page's refresh thread may hold in this process.
     /// </summary>
-    [Collection("HTBLLIB")]
     public class LinkTests : IDisposable
     {
         private readonly List<CCom> m_lsCCom = new List<CCom>();
