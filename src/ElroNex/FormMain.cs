@@ -77,6 +77,16 @@ namespace ElroNex
             base.WndProc(ref m);
         }
 
+        // OnShown runs once, after the main window first appears: the update check starts then.
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            Thread obUpdateThread = new Thread(new ThreadStart(ISPToolOnlineDownload_ThreadForRun));
+            obUpdateThread.IsBackground = true;
+            obUpdateThread.SetApartmentState(ApartmentState.STA);
+            obUpdateThread.Start();
+        }
+
         private delegate void dShowForm();
 
         URLDownload m_URLDownload = new URLDownload();
