@@ -82,6 +82,7 @@ namespace ElroNex
         {
             base.OnShown(e);
             Thread obUpdateThread = new Thread(new ThreadStart(ISPToolOnlineDownload_ThreadForRun));
+            obUpdateThread.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
             obUpdateThread.IsBackground = true;
             obUpdateThread.SetApartmentState(ApartmentState.STA);
             obUpdateThread.Start();
@@ -397,7 +398,7 @@ namespace ElroNex
 
                 FolderBrowserDialog openfolder = new FolderBrowserDialog();
                 //打开文件夹选择
-                if (openfolder.ShowDialog(this) != DialogResult.OK)
+                if ((DialogResult)this.Invoke(new Func<DialogResult>(() => openfolder.ShowDialog(this))) != DialogResult.OK)
                 {
                     return;
                 }
