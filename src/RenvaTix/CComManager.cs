@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace RenvaTix
 {
@@ -10,6 +11,7 @@ namespace RenvaTix
     {
         private static int m_nInterfaceType = 0;
         private static List<CCom> m_lsLastCom = new List<CCom>();
+        private static List<CCom> m_lsHeldCom = new List<CCom>();   //links callers opened and still hold
 
         /// <summary>
         /// 0 serial, 2 USB DFU, 3 and 4 I2C (through a serial port).
@@ -22,8 +24,10 @@ namespace RenvaTix
 
         /// <summary>
         /// Serial and I2C types: the ports COM1..COMn that open, each left open (callers close
-        /// them). Ports of the previous listing that no caller has opened since are closed first,
-        /// so that a listing nobody took (the connection page's last refresh) does not hold them.
+        /// them), and, not opened, those a caller's link still holds open (a failed connect keeps
+        /// its port until the next Next), since they exist though no other link opens them. Ports
+        /// of the previous listing that no caller has opened since are closed first, so that a
+        /// listing nobody took (the connection page's last refresh) does not hold them.
         /// DFU: one link per device index 0..n-1, not opened, with no port name.
         /// </summary>
         public static List<CCom> getCom(int nNum)
@@ -36,6 +40,7 @@ namespace RenvaTix
                     obCCom.Close();
                 }
             }
+            m_lsHeldCom = m_lsHeldCom.Concat(m_lsLastCom.Where(c => c.m_bOpenedByCaller)).Where(c => c.IsOpen()).Distinct().ToList();
             for (int i = 0; i < nNum; i++)
             {
                 CCom obCCom = new CCom();
@@ -48,7 +53,7 @@ namespace RenvaTix
                 }
                 obCCom.m_nPortNum = i + 1;
                 obCCom.m_StrPortName = "COM" + (i + 1);
-                if (obCCom.OpenPort() == ATBLLIB.SUCCESS)
+                if (obCCom.OpenPort() == ATBLLIB.SUCCESS || m_lsHeldCom.Exists(c => c.m_nType == m_nInterfaceType && c.m_StrPortName == obCCom.m_StrPortName))
                 {
                     lsCCom.Add(obCCom);
                 }

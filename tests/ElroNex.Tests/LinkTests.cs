@@ -90,13 +90,18 @@ namespace ElroNex.Tests
             List<CCom> lsCCom = GetCom(40);
             Assert.Equal(new[] { "COM33", "COM35", "COM36", "COM37" }, lsCCom.Select(c => c.m_StrPortName));
             Assert.All(lsCCom, c => Assert.True(c.IsOpen()));
-            // The next listing releases the ports of this one that no caller opened; a port a
-            // caller holds open can't be opened by another link until it is closed.
+            // The next listing releases the ports of this one that no caller opened; a link a
+            // caller holds open keeps its port listed, with a link that can't open it until then.
             Assert.Equal(0, lsCCom[0].Open());
-            Assert.Equal(new[] { "COM35", "COM36", "COM37" }, GetCom(40).Select(c => c.m_StrPortName));
+            List<CCom> lsNext = GetCom(40);
+            Assert.Equal(new[] { "COM33", "COM35", "COM36", "COM37" }, lsNext.Select(c => c.m_StrPortName));
+            Assert.False(lsNext[0].IsOpen());
+            Assert.NotEqual(0, lsNext[0].Open());
             Assert.False(lsCCom[1].IsOpen());
             lsCCom[0].Close();
-            Assert.Equal(4, GetCom(40).Count);
+            lsNext = GetCom(40);
+            Assert.Equal(4, lsNext.Count);
+            Assert.True(lsNext[0].IsOpen());
         }
 
         [Fact]

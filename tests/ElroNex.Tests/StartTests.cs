@@ -34,7 +34,7 @@ namespace ElroNex.Tests
                 Assert.True(obPage.Visible);
                 Assert.True(obPage.Width <= panel.Width && obPage.Height <= panel.Height);
                 Assert.EndsWith("2.0.7)", obForm.Text);
-                obForm.Hide();
+                ConnectionTests.Stop(obForm);
             }
             finally
             {
