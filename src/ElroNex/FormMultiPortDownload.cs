@@ -130,8 +130,38 @@ namespace ElroNex
 
         private void DownloadToDevice(string strDownPathFile)
         {
+            int index = 0;
             foreach (CCom com in this.m_lsCCom)
             {
+                ListViewItem itm = this.listViewMain.Items[index++];
+                if (!itm.Checked || !com.IsOpen())
+                {
+                    continue;
+                }
+                // Each checked port that opened connects and downloads on its own thread.
+                System.Threading.Thread thread = new System.Threading.Thread(delegate()
+                {
+                    int nPortNum = Convert.ToInt32(com.m_StrPortName.Substring(3));
+                    int nRet = com.m_ObBootLoader.Connect();
+                    if (nRet == 0)
+                    {
+                        nRet = com.m_ObBootLoader.DownloadHexFile(strDownPathFile, p => this.GetOperationInfo(nPortNum, p));
+                    }
+                    if (nRet != 0)
+                    {
+                        this.listViewMain.BeginInvoke(new Action(delegate()
+                        {
+                            // A row that opened has no Status sub-item yet.
+                            if (itm.SubItems.Count < 5)
+                            {
+                                itm.SubItems.Add("");
+                            }
+                            itm.SubItems[4].Text = "Download failed: " + CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet));
+                        }));
+                    }
+                });
+                thread.IsBackground = true;
+                thread.Start();
             }
         }
 
