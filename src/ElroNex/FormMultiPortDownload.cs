@@ -156,7 +156,7 @@ namespace ElroNex
                             {
                                 itm.SubItems.Add("");
                             }
-                            itm.SubItems[4].Text = "Download failed: " + CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet));
+                            itm.SubItems[4].Text = CInfoStringName.GetInfoString("ISP_Download_Failed_Info") + CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet));
                         }));
                     }
                 });

@@ -68,11 +68,11 @@ namespace ElroNex
             }
             else if (nRet == ATBLLIB.INPUT_PARAMS_ERROR)
             {
-                this.labelResult.Text = CInfoStringName.GetInfoString("Info_Files_BADFORMAT");
+                this.labelResult.Text = CInfoStringName.GetInfoString("ISP_Download_Failed_Info") + "The file is not a valid Intel hex file.";
             }
             else
             {
-                this.labelResult.Text = CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet));
+                this.labelResult.Text = CInfoStringName.GetInfoString("ISP_Download_Failed_Info") + CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet));
             }
             this.buttonBack.Enabled = true;
         }
