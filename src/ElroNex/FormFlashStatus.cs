@@ -33,15 +33,12 @@ namespace ElroNex
             this.Init();
         }
 
+        /// <summary>
+        /// FAP as the connect read it with the user system data.
+        /// </summary>
         private void Init()
         {
-            byte byFAP;
-            int nRet = ATBLLIB.TARGET_GetFAPUserSystemData(this.m_obCCom.m_ObBootLoader.m_hHandle, out byFAP);
-            if (nRet != 0)
-            {
-                this.labelFAP.Text = CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet));
-            }
-            else if (byFAP == 0xA5)
+            if (this.m_obCCom.m_ObBootLoader.m_ObUserSystemData.FAP == 0xA5)
             {
                 this.labelFAP.Text = "Flash access protection: disabled. The flash can be read and written.";
             }
@@ -53,6 +50,8 @@ namespace ElroNex
 
         private void buttonBack_Click(object sender, EventArgs e)
         {
+            // The connection page opens the port again, so this link lets it go.
+            this.m_obCCom.Close();
             this.m_obMainForm.SetChildForm(FormMain.ChildFormType.CONNECTION);
         }
 
