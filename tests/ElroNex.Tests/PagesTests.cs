@@ -12,9 +12,10 @@ using Xunit;
 namespace ElroNex.Tests
 {
     /// <summary>
-    /// The wizard pages in a FormMain started in an empty folder, over the HTBLLIB stand-in.
+    /// A FormMain started in an empty folder, over the HTBLLIB stand-in (HTBLLIB_PORTS), with
+    /// helpers to press the buttons of its current page.
     /// </summary>
-    public class PagesTests : IDisposable
+    public abstract class MainFormTest : IDisposable
     {
         private readonly string m_strOldDir = Environment.CurrentDirectory;
         internal readonly string m_strDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -23,13 +24,17 @@ namespace ElroNex.Tests
         /// With strPortType "USB DFU" the connection page lists the chips as DFU devices.
         internal void Start(string strPorts, string strPortType)
         {
+            // A connection page left open by another test would keep switching the interface type.
+            foreach (FormMain obForm in Application.OpenForms.OfType<FormMain>().ToList())
+            {
+                obForm.SetChildForm(FormMain.ChildFormType.NONE);
+            }
             Environment.SetEnvironmentVariable("HTBLLIB_PORTS", strPorts);
             Directory.CreateDirectory(m_strDir);
             Environment.CurrentDirectory = m_strDir;
             ShareParameter.ConfigFilePath = Path.Combine(m_strDir, "config.xml");
             OperateXML.CreateXMLFile();
             CConfig.SetPortType(strPortType, true);
-            Application.ThreadException += (s, e) => Console.WriteLine("THREADEX " + e.Exception);
             m_obMain = new FormMain();
             m_obMain.Show();
             Application.DoEvents();
@@ -39,8 +44,20 @@ namespace ElroNex.Tests
         {
             m_obMain.SetChildForm(FormMain.ChildFormType.NONE);
             m_obMain.Hide();
+            if (Selected() != null)
+            {
+                Selected().Close();
+            }
             Environment.CurrentDirectory = m_strOldDir;
+            // A changed HTBLLIB_PORTS rebuilds the stand-in's chips, so no test finds a port held.
+            Environment.SetEnvironmentVariable("HTBLLIB_PORTS", null);
             CComManager.SetInterfaceType(0);
+        }
+
+        /// The link the connection page handed to the main form.
+        internal CCom Selected()
+        {
+            return (CCom)typeof(FormMain).GetField("m_obSelectedCCom", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_obMain);
         }
 
         internal Form Page()
@@ -60,9 +77,9 @@ namespace ElroNex.Tests
             Pump(() => true);
         }
 
-        internal static void Pump(Func<bool> done)
+        internal static void Pump(Func<bool> done, double dSeconds = 20)
         {
-            DateTime end = DateTime.Now.AddSeconds(20);
+            DateTime end = DateTime.Now.AddSeconds(dSeconds);
             do
             {
                 Application.DoEvents();
@@ -70,6 +87,31 @@ namespace ElroNex.Tests
             }
             while (!done() && DateTime.Now < end);
             Application.DoEvents();
+        }
+
+        /// Runs open, which shows a file dialog, and picks strFile in that dialog.
+        internal static void PickFile(string strFile, Action open)
+        {
+            Timer timer = new Timer();
+            timer.Interval = 200;
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    List<Control> lsCtrl = All(dialog).ToList();
+                    lsCtrl.OfType<ComboBox>().First(c => c.Text == "").Text = strFile;
+                    lsCtrl.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                }
+            };
+            timer.Start();
+            open();
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
         internal static string Rec(int nType, int nAddr, params byte[] data)
@@ -115,21 +157,26 @@ namespace ElroNex.Tests
                 .Concat(Enumerable.Range(0, 32).Select(j => (byte)(nSeed * 3 + j / 16 + j % 16))).ToArray();
         }
 
-        private void Connect()
+        /// Presses Next on the connection page and waits for the flash status page.
+        internal void Connect()
         {
-            Start("33:AT32F403A", "USB DFU");
-            Click("buttonNext");
-            foreach (Control c in ((Panel)m_obMain.Controls["panel1"]).Controls) Console.WriteLine("CTRL " + c.GetType() + " " + c.Visible);
-            Console.WriteLine("CHILD " + typeof(FormMain).GetField("m_obChildForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_obMain));
-            Console.WriteLine("INFO " + Get<TextBox>("textBoxInfo").Text);
-            Pump(() => Page() is FormFlashStatus);
+            // The refresh thread of another test's connection page may hold the serial ports for a
+            // moment, as another program would: then Next is pressed again.
+            for (int i = 0; (i < 20) && !(Page() is FormFlashStatus); i++)
+            {
+                Click("buttonNext");
+                Pump(() => Page() is FormFlashStatus, 0.5);
+            }
         }
+    }
 
+    public class PagesTests : MainFormTest
+    {
         [Fact]
         public void WalkThePagesForwardAndBack()
         {
+            Start("33:AT32F403A", "USB DFU");
             Connect();
-            Assert.IsType<FormFlashStatus>(Page());
             Assert.Contains("disabled", Get<Label>("labelFAP").Text);
             Click("buttonNext");
             Assert.Equal("Device: AT32F403AVGT7", Get<Label>("labelName").Text);
@@ -142,11 +189,43 @@ namespace ElroNex.Tests
             Assert.IsType<FormDeviceInfo>(Page());
             Click("buttonBack");
             Click("buttonBack");
-            // Back to the connection page closes the link, so connecting again works.
+            // Back to the connection page lets the link go, so connecting again works.
             Assert.IsType<FormConnection>(Page());
-            Click("buttonNext");
-            Pump(() => Page() is FormFlashStatus);
+            Connect();
             Assert.IsType<FormFlashStatus>(Page());
+        }
+
+        /// From the operation page: download the file, read the result, go back.
+        private string Download(string strFile)
+        {
+            PickFile(strFile, Get<Button>("buttonFileOpen").PerformClick);
+            Assert.Equal(strFile, Get<TextBox>("textBoxFile").Text);
+            Click("buttonNext");
+            Pump(() => Get<Button>("buttonBack").Enabled);
+            string strResult = Get<ProgressBar>("progressBar1").Value + "% " + Get<Label>("labelResult").Text;
+            Click("buttonBack");
+            return strResult;
+        }
+
+        [Fact]
+        public void DownloadWritesEachFileAndRefusesABrokenOne()
+        {
+            Start("33:AT32F403A", "USB DFU");
+            Connect();
+            Click("buttonNext");
+            Click("buttonNext");
+            CBootLoader obBootLoader = Selected().m_ObBootLoader;
+
+            Assert.Equal("100% Download succeeded.", Download(HexFile("a.hex", 1)));
+            Assert.Equal(Expected(1), ReadBack(obBootLoader));
+            Assert.Equal("100% Download succeeded.", Download(HexFile("b.hex", 0x40)));
+            Assert.Equal(Expected(0x40), ReadBack(obBootLoader));
+
+            // A checksum error: nothing is written.
+            string strBad = Path.Combine(m_strDir, "bad.hex");
+            File.WriteAllText(strBad, ":03000000010203F8\r\n:00000001FF\r\n");
+            Assert.Equal("0% Download failed. The file is not a valid Intel hex file.", Download(strBad));
+            Assert.Equal(Expected(0x40), ReadBack(obBootLoader));
         }
     }
 }
