@@ -52,6 +52,8 @@ namespace ElroNex
             // A refresh re-reads the port list; otherwise the existing list is reused.
             if ((this.m_lsCCom == null) | bRefreshCom)
             {
+                // The rows' own ports are released first, or the new listing can't open them.
+                this.m_lsCCom?.ForEach(c => c.Close());
                 this.m_lsCCom = CComManager.getCom(CConfig.GetMaxPortNums());
             }
             // Ports opened by an earlier listing are closed first so that Open below can reacquire

@@ -36,6 +36,8 @@ namespace ElroNex
                 this.Height = this.m_obMainForm.PannelHeight;
             }
             this.textBoxFile.Text = CConfig.GetDownloadPath();
+            // The multi-port page lists and reports serial ports only.
+            this.radioButtonMultiPort.Enabled = this.m_obCCom.m_StrPortName.StartsWith("COM");
         }
 
         private void buttonFileOpen_Click(object sender, EventArgs e)

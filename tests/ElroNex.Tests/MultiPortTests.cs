@@ -40,7 +40,7 @@ namespace ElroNex.Tests
         /// Every port, numbered, at 0%, none with a status.
         private static readonly string[][] Listed = Enumerable.Range(1, 4).Select(i => new[] { i.ToString(), "COM" + i, "", "0%" }).ToArray();
 
-        [Fact(Skip = "FormMultiPortDownload.InitCom(true) lists the ports while its own are still open, so Refresh lists none")]
+        [Fact]
         public void RefreshListsThePortsAgain()
         {
             ToOperation();
