@@ -58,7 +58,9 @@ namespace RenvaTix
                     lsCCom.Add(obCCom);
                 }
             }
-            m_lsLastCom = lsCCom;
+            // A copy: the caller may change the list it gets (FormConnection empties it for USB
+            // DFU), and the ports of this listing must still be released by the next one.
+            m_lsLastCom = new List<CCom>(lsCCom);
             return lsCCom;
         }
     }

@@ -102,6 +102,10 @@ namespace ElroNex.Tests
             lsNext = GetCom(40);
             Assert.Equal(4, lsNext.Count);
             Assert.True(lsNext[0].IsOpen());
+            // A caller may empty the list it got (the connection page does for USB DFU): the next
+            // listing still releases those ports.
+            lsNext.Clear();
+            Assert.Equal(4, GetCom(40).Count);
         }
 
         [Fact]

@@ -24,11 +24,6 @@ namespace ElroNex.Tests
         /// With strPortType "USB DFU" the connection page lists the chips as DFU devices.
         internal void Start(string strPorts, string strPortType)
         {
-            // A connection page left open by another test would keep switching the interface type.
-            foreach (FormMain obForm in Application.OpenForms.OfType<FormMain>().ToList())
-            {
-                obForm.SetChildForm(FormMain.ChildFormType.NONE);
-            }
             Environment.SetEnvironmentVariable("HTBLLIB_PORTS", strPorts);
             Directory.CreateDirectory(m_strDir);
             Environment.CurrentDirectory = m_strDir;
@@ -48,6 +43,7 @@ namespace ElroNex.Tests
             {
                 Selected().Close();
             }
+            m_obMain.Dispose();
             Environment.CurrentDirectory = m_strOldDir;
             // A changed HTBLLIB_PORTS rebuilds the stand-in's chips, so no test finds a port held.
             Environment.SetEnvironmentVariable("HTBLLIB_PORTS", null);

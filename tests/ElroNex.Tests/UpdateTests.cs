@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -13,8 +14,10 @@ namespace ElroNex.Tests
 {
     // The update check against stubs/server (needs stubs/setup-server.sh run as root: port 443,
     // hosts file, trusted certificate). The user answers through the dialogs' own controls.
-    public class UpdateTests
+    public class UpdateTests : IDisposable
     {
+        private readonly string m_strOldDir = Environment.CurrentDirectory;
+        private readonly List<Tuple<FormMain, Thread>> m_lsMain = new List<Tuple<FormMain, Thread>>();
         static readonly string s_strServerDir = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "/../../../../../stubs/server/");
 
         static Process Start(string strFile, string strArgs, string strDisplay = null)
@@ -54,14 +57,46 @@ namespace ElroNex.Tests
             return obServer;
         }
 
-        static FormMain RunMain()
+        FormMain RunMain()
         {
             FormMain obMain = null;
-            Thread obUi = new Thread(() => { obMain = new FormMain(); Application.Run(obMain); }) { IsBackground = true };
+            // Pumped until StopMains disposes it: under Mono neither disposing the form nor
+            // Application.ExitThread ends Application.Run on a second UI thread.
+            Thread obUi = new Thread(() =>
+            {
+                obMain = new FormMain();
+                obMain.Show();
+                while (!obMain.IsDisposed)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+            }) { IsBackground = true };
             obUi.SetApartmentState(ApartmentState.STA);
             obUi.Start();
             Until(() => obMain != null && obMain.IsHandleCreated);
+            m_lsMain.Add(Tuple.Create(obMain, obUi));
             return obMain;
+        }
+
+        // Each main window is ended on its own thread (without Close: its FormClosing ends the
+        // process) and its thread waited for: a message loop left running takes the X events of
+        // later tests' windows, and its connection page's refresh thread keeps listing ports.
+        void StopMains()
+        {
+            List<Tuple<FormMain, Thread>> lsMain = m_lsMain.ToList();
+            m_lsMain.Clear();
+            foreach (Tuple<FormMain, Thread> obMain in lsMain)
+            {
+                obMain.Item1.Invoke((Action)(() => ConnectionTests.Stop(obMain.Item1)));
+                Assert.True(obMain.Item2.Join(20000));
+            }
+        }
+
+        public void Dispose()
+        {
+            StopMains();
+            Environment.CurrentDirectory = m_strOldDir;
         }
 
         static bool Responds(FormMain obMain)
@@ -115,12 +150,14 @@ namespace ElroNex.Tests
 
                 Form obDone = WaitForm("MessageBoxForm", 20000, obAsk);
                 string strText = (string)obDone.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obDone);
-                ProgressBar obBar = WaitForm("ProgressBarForm", 1000).Controls.OfType<ProgressBar>().First();
+                Form obProgress = WaitForm("ProgressBarForm", 1000);
+                ProgressBar obBar = obProgress.Controls.OfType<ProgressBar>().First();
                 Assert.True(Until(() => obBar.Value == obBar.Maximum, 2000));
                 Assert.Contains(strHome, strText);
                 Assert.EndsWith("ElroNex_V2.0.8.zip", strText);
                 Assert.Equal(File.ReadAllBytes(strSite + "/ElroNex_V2.0.8.zip"), File.ReadAllBytes(strSaved));
                 Click(obDone, "OK");
+                Assert.True(Until(() => !obProgress.Visible));
             }
             finally
             {
@@ -146,6 +183,7 @@ namespace ElroNex.Tests
             {
                 obServer.Kill();
             }
+            StopMains();
 
             Environment.CurrentDirectory = NewDir();
             obMain = RunMain();
