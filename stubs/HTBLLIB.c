@@ -153,6 +153,19 @@ static uint8_t *mem(port_t *p, uint32_t a, uint32_t n, int bAny, int *prot)
     return NULL;
 }
 
+/* *m: the bytes at [a, a+n) of the chip behind h for a command; CMD_FAIL before a handshake,
+   ERROR_ADDRESS outside its memory, CMD_NOT_ALLOWED for access-protected flash. */
+static uint8_t access_mem(hnd_t *h, uint32_t a, uint32_t n, int bAny, uint8_t **m)
+{
+    port_t *p = chip(h);
+    int prot;
+    if (!p)
+        return CMD_FAIL;
+    if (!(*m = mem(p, a, n, bAny, &prot)))
+        return ERROR_ADDRESS;
+    return prot ? CMD_NOT_ALLOWED : SUCCESS;
+}
+
 uint8_t TARGET_SetComIntType(uint8_t type)
 {
     load();
@@ -287,18 +300,15 @@ uint8_t TARGET_GetFlashSize(hnd_t *h, uint32_t addr, int32_t *val)
 /* Sector numbers are 16 bit, high byte first; sector n starts at 0x08000000 + n * sectorSize. */
 uint8_t ATBL_ERASE(hnd_t *h, uint16_t nbSectors, uint8_t *sectors, uint32_t sectorSize)
 {
-    port_t *p = chip(h);
-    uint8_t *m;
-    int i, prot;
-    if (!p)
+    uint8_t *m, ret;
+    int i;
+    if (!chip(h))
         return CMD_FAIL;
     for (i = 0; i < nbSectors; i++)
     {
         uint32_t n = (sectors[2 * i] << 8) | sectors[2 * i + 1];
-        if (!(m = mem(p, FLASH_BASE + n * sectorSize, sectorSize, 0, &prot)))
-            return ERROR_ADDRESS;
-        if (prot)
-            return CMD_NOT_ALLOWED;
+        if ((ret = access_mem(h, FLASH_BASE + n * sectorSize, sectorSize, 0, &m)) != SUCCESS)
+            return ret;
         memset(m, 0xFF, sectorSize);
     }
     return SUCCESS;
@@ -306,15 +316,9 @@ uint8_t ATBL_ERASE(hnd_t *h, uint16_t nbSectors, uint8_t *sectors, uint32_t sect
 
 uint8_t ATBL_UPLOAD(hnd_t *h, uint32_t addr, uint8_t *data, uint32_t len)
 {
-    port_t *p = chip(h);
-    uint8_t *m;
-    int prot;
-    if (!p)
-        return CMD_FAIL;
-    if (!(m = mem(p, addr, len, 1, &prot)))
-        return ERROR_ADDRESS;
-    if (prot)
-        return CMD_NOT_ALLOWED;
+    uint8_t *m, ret;
+    if ((ret = access_mem(h, addr, len, 1, &m)) != SUCCESS)
+        return ret;
     memcpy(data, m, len);
     return SUCCESS;
 }
@@ -322,16 +326,10 @@ uint8_t ATBL_UPLOAD(hnd_t *h, uint32_t addr, uint8_t *data, uint32_t len)
 /* Flash bytes can only be programmed while erased (0xFF). */
 uint8_t ATBL_DNLOAD(hnd_t *h, uint32_t addr, const uint8_t *data, uint32_t len, int truncateLeadFF)
 {
-    port_t *p = chip(h);
-    uint8_t *m;
+    uint8_t *m, ret;
     uint32_t i;
-    int prot;
-    if (!p)
-        return CMD_FAIL;
-    if (!(m = mem(p, addr, len, 0, &prot)))
-        return ERROR_ADDRESS;
-    if (prot)
-        return CMD_NOT_ALLOWED;
+    if ((ret = access_mem(h, addr, len, 0, &m)) != SUCCESS)
+        return ret;
     for (i = 0; i < len; i++)
     {
         if (data[i] == 0xFF)
@@ -345,15 +343,9 @@ uint8_t ATBL_DNLOAD(hnd_t *h, uint32_t addr, const uint8_t *data, uint32_t len, 
 
 uint8_t ATBL_VERIFY(hnd_t *h, uint32_t addr, const uint8_t *data, uint32_t len, int truncateLeadFF)
 {
-    port_t *p = chip(h);
-    uint8_t *m;
-    int prot;
-    if (!p)
-        return CMD_FAIL;
-    if (!(m = mem(p, addr, len, 0, &prot)))
-        return ERROR_ADDRESS;
-    if (prot)
-        return CMD_NOT_ALLOWED;
+    uint8_t *m, ret;
+    if ((ret = access_mem(h, addr, len, 0, &m)) != SUCCESS)
+        return ret;
     return memcmp(m, data, len) ? ERROR_VERIFY : SUCCESS;
 }
 
