@@ -40,18 +40,18 @@ namespace ElroNex
         {
             CBootLoader obBootLoader = this.m_obCCom.m_ObBootLoader;
             CDevice obDevice = obBootLoader.m_ObDevice;
-            this.labelName.Text = "Device: " + obDevice.m_StrName;
-            this.labelFlashSize.Text = "Flash size: " + obDevice.m_IFlashSize.ToString() + " KB";
-            this.labelSectorSize.Text = "Sector size: " + obDevice.m_ISectorSize.ToString() + " Bytes";
+            this.labelName.Text = string.Format(CInfoStringName.GetInfoString("DeviceInfo_Name_Info"), obDevice.m_StrName);
+            this.labelFlashSize.Text = string.Format(CInfoStringName.GetInfoString("DeviceInfo_FlashSize_Info"), obDevice.m_IFlashSize);
+            this.labelSectorSize.Text = string.Format(CInfoStringName.GetInfoString("DeviceInfo_SectorSize_Info"), obDevice.m_ISectorSize);
             byte[] byUID = new byte[12];
             int nRet = obBootLoader.GetUID(byUID);
             if (nRet != 0)
             {
-                this.labelUID.Text = "UID: " + CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet));
+                this.labelUID.Text = string.Format(CInfoStringName.GetInfoString("DeviceInfo_UID_Info"), CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet)));
             }
             else
             {
-                this.labelUID.Text = "UID: " + BitConverter.ToString(byUID).Replace("-", " ");
+                this.labelUID.Text = string.Format(CInfoStringName.GetInfoString("DeviceInfo_UID_Info"), BitConverter.ToString(byUID).Replace("-", " "));
             }
         }
 
@@ -103,7 +103,7 @@ namespace ElroNex
             this.groupBox1.Size = new Size(800, 200);
             this.groupBox1.TabIndex = 0;
             this.groupBox1.TabStop = false;
-            this.groupBox1.Text = "Device Information";
+            this.groupBox1.Text = CInfoStringName.GetInfoString("DeviceInfo_Title_Info");
             // 
             // labelName
             // 
@@ -139,7 +139,7 @@ namespace ElroNex
             this.buttonBack.Name = "buttonBack";
             this.buttonBack.Size = new Size(112, 34);
             this.buttonBack.TabIndex = 1;
-            this.buttonBack.Text = "Back";
+            this.buttonBack.Text = CInfoStringName.GetInfoString("Page_Back_Info");
             this.buttonBack.UseVisualStyleBackColor = true;
             this.buttonBack.Click += new EventHandler(this.buttonBack_Click);
             // 
@@ -149,7 +149,7 @@ namespace ElroNex
             this.buttonNext.Name = "buttonNext";
             this.buttonNext.Size = new Size(112, 34);
             this.buttonNext.TabIndex = 2;
-            this.buttonNext.Text = "Next";
+            this.buttonNext.Text = CInfoStringName.GetInfoString("Page_Next_Info");
             this.buttonNext.UseVisualStyleBackColor = true;
             this.buttonNext.Click += new EventHandler(this.buttonNext_Click);
             // 
@@ -159,7 +159,7 @@ namespace ElroNex
             this.buttonClose.Name = "buttonClose";
             this.buttonClose.Size = new Size(112, 34);
             this.buttonClose.TabIndex = 3;
-            this.buttonClose.Text = "Close";
+            this.buttonClose.Text = CInfoStringName.GetInfoString("Page_Close_Info");
             this.buttonClose.UseVisualStyleBackColor = true;
             this.buttonClose.Click += new EventHandler(this.buttonClose_Click);
             // 

@@ -40,11 +40,11 @@ namespace ElroNex
         {
             if (this.m_obCCom.m_ObBootLoader.m_ObUserSystemData.FAP == 0xA5)
             {
-                this.labelFAP.Text = "Flash access protection: disabled. The flash can be read and written.";
+                this.labelFAP.Text = CInfoStringName.GetInfoString("Info_FAP_Disable");
             }
             else
             {
-                this.labelFAP.Text = "Flash access protection: enabled. The flash cannot be read.";
+                this.labelFAP.Text = CInfoStringName.GetInfoString("Info_FAP_Enable");
             }
         }
 
@@ -92,7 +92,7 @@ namespace ElroNex
             this.groupBox1.Size = new Size(800, 120);
             this.groupBox1.TabIndex = 0;
             this.groupBox1.TabStop = false;
-            this.groupBox1.Text = "Flash Status";
+            this.groupBox1.Text = CInfoStringName.GetInfoString("FlashStatus_Title_Info");
             // 
             // labelFAP
             // 
@@ -107,7 +107,7 @@ namespace ElroNex
             this.buttonBack.Name = "buttonBack";
             this.buttonBack.Size = new Size(112, 34);
             this.buttonBack.TabIndex = 1;
-            this.buttonBack.Text = "Back";
+            this.buttonBack.Text = CInfoStringName.GetInfoString("Page_Back_Info");
             this.buttonBack.UseVisualStyleBackColor = true;
             this.buttonBack.Click += new EventHandler(this.buttonBack_Click);
             // 
@@ -117,7 +117,7 @@ namespace ElroNex
             this.buttonNext.Name = "buttonNext";
             this.buttonNext.Size = new Size(112, 34);
             this.buttonNext.TabIndex = 2;
-            this.buttonNext.Text = "Next";
+            this.buttonNext.Text = CInfoStringName.GetInfoString("Page_Next_Info");
             this.buttonNext.UseVisualStyleBackColor = true;
             this.buttonNext.Click += new EventHandler(this.buttonNext_Click);
             // 
@@ -127,7 +127,7 @@ namespace ElroNex
             this.buttonClose.Name = "buttonClose";
             this.buttonClose.Size = new Size(112, 34);
             this.buttonClose.TabIndex = 3;
-            this.buttonClose.Text = "Close";
+            this.buttonClose.Text = CInfoStringName.GetInfoString("Page_Close_Info");
             this.buttonClose.UseVisualStyleBackColor = true;
             this.buttonClose.Click += new EventHandler(this.buttonClose_Click);
             // 

@@ -202,10 +202,6 @@ namespace ElroNex
             SetLanguage(strLanguage);
 
             SetChildForm(ChildFormType.CONNECTION);
-
-            // Appends the product version and a closing parenthesis to the title taken from
-            // resources.
-            this.Text = this.Text + Application.ProductVersion.ToString() + ")";
        }
         /// <summary>
         /// 设置语言
@@ -235,6 +231,9 @@ namespace ElroNex
             // Only the UI culture changes, so resource lookup follows the choice while number and
             // date formatting keep the thread's own culture.
             Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(strLanguage); //页面语言设置
+            // The title is taken from resources in that language, with the product version and a
+            // closing parenthesis appended.
+            this.Text = new System.ComponentModel.ComponentResourceManager(typeof(FormMain)).GetString("$this.Text") + Application.ProductVersion.ToString() + ")";
 
             CConfig.SetLanguage(strLanguage, false); //将选中语言写道配置文件
 

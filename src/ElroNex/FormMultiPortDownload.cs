@@ -196,6 +196,12 @@ namespace ElroNex
             this.DownloadToDevice(this.textBoxFile.Text);
         }
 
+        private void buttonCancel_Click(object sender, EventArgs e)
+        {
+            // Closing this page releases its ports; the connection page connects again.
+            this.m_obMainForm.SetChildForm(FormMain.ChildFormType.CONNECTION);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (this.components != null))
@@ -233,6 +239,7 @@ namespace ElroNex
             this.buttonCancel.TabIndex = 3;
             this.buttonCancel.Text = "Cancel";
             this.buttonCancel.UseVisualStyleBackColor = true;
+            this.buttonCancel.Click += new EventHandler(this.buttonCancel_Click);
             // 
             // groupBox1
             // 

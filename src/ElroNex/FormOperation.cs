@@ -119,7 +119,7 @@ namespace ElroNex
             this.groupBox1.Size = new Size(800, 230);
             this.groupBox1.TabIndex = 0;
             this.groupBox1.TabStop = false;
-            this.groupBox1.Text = "Operation";
+            this.groupBox1.Text = CInfoStringName.GetInfoString("Operation_Title_Info");
             // 
             // radioButtonDownload
             // 
@@ -129,7 +129,7 @@ namespace ElroNex
             this.radioButtonDownload.Name = "radioButtonDownload";
             this.radioButtonDownload.TabIndex = 0;
             this.radioButtonDownload.TabStop = true;
-            this.radioButtonDownload.Text = "Download to device";
+            this.radioButtonDownload.Text = CInfoStringName.GetInfoString("Operation_Download_Info");
             this.radioButtonDownload.UseVisualStyleBackColor = true;
             // 
             // label1
@@ -138,7 +138,7 @@ namespace ElroNex
             this.label1.Location = new Point(48, 76);
             this.label1.Name = "label1";
             this.label1.TabIndex = 1;
-            this.label1.Text = "Download File";
+            this.label1.Text = CInfoStringName.GetInfoString("Operation_DownloadFile_Info");
             // 
             // textBoxFile
             // 
@@ -154,7 +154,7 @@ namespace ElroNex
             this.buttonFileOpen.Name = "buttonFileOpen";
             this.buttonFileOpen.Size = new Size(112, 34);
             this.buttonFileOpen.TabIndex = 3;
-            this.buttonFileOpen.Text = "Open";
+            this.buttonFileOpen.Text = CInfoStringName.GetInfoString("Page_Open_Info");
             this.buttonFileOpen.UseVisualStyleBackColor = true;
             this.buttonFileOpen.Click += new EventHandler(this.buttonFileOpen_Click);
             // 
@@ -164,7 +164,7 @@ namespace ElroNex
             this.radioButtonMultiPort.Location = new Point(28, 130);
             this.radioButtonMultiPort.Name = "radioButtonMultiPort";
             this.radioButtonMultiPort.TabIndex = 4;
-            this.radioButtonMultiPort.Text = "Multi-port download";
+            this.radioButtonMultiPort.Text = CInfoStringName.GetInfoString("Operation_MultiPort_Info");
             this.radioButtonMultiPort.UseVisualStyleBackColor = true;
             // 
             // radioButtonUserSystemData
@@ -173,7 +173,7 @@ namespace ElroNex
             this.radioButtonUserSystemData.Location = new Point(28, 175);
             this.radioButtonUserSystemData.Name = "radioButtonUserSystemData";
             this.radioButtonUserSystemData.TabIndex = 5;
-            this.radioButtonUserSystemData.Text = "User system data";
+            this.radioButtonUserSystemData.Text = CInfoStringName.GetInfoString("Operation_UserSystemData_Info");
             this.radioButtonUserSystemData.UseVisualStyleBackColor = true;
             // 
             // buttonBack
@@ -182,7 +182,7 @@ namespace ElroNex
             this.buttonBack.Name = "buttonBack";
             this.buttonBack.Size = new Size(112, 34);
             this.buttonBack.TabIndex = 1;
-            this.buttonBack.Text = "Back";
+            this.buttonBack.Text = CInfoStringName.GetInfoString("Page_Back_Info");
             this.buttonBack.UseVisualStyleBackColor = true;
             this.buttonBack.Click += new EventHandler(this.buttonBack_Click);
             // 
@@ -192,7 +192,7 @@ namespace ElroNex
             this.buttonNext.Name = "buttonNext";
             this.buttonNext.Size = new Size(112, 34);
             this.buttonNext.TabIndex = 2;
-            this.buttonNext.Text = "Next";
+            this.buttonNext.Text = CInfoStringName.GetInfoString("Page_Next_Info");
             this.buttonNext.UseVisualStyleBackColor = true;
             this.buttonNext.Click += new EventHandler(this.buttonNext_Click);
             // 
@@ -202,7 +202,7 @@ namespace ElroNex
             this.buttonClose.Name = "buttonClose";
             this.buttonClose.Size = new Size(112, 34);
             this.buttonClose.TabIndex = 3;
-            this.buttonClose.Text = "Close";
+            this.buttonClose.Text = CInfoStringName.GetInfoString("Page_Close_Info");
             this.buttonClose.UseVisualStyleBackColor = true;
             this.buttonClose.Click += new EventHandler(this.buttonClose_Click);
             // 

@@ -64,11 +64,7 @@ namespace ElroNex
         {
             if (nRet == 0)
             {
-                this.labelResult.Text = "Download succeeded.";
-            }
-            else if (nRet == ATBLLIB.INPUT_PARAMS_ERROR)
-            {
-                this.labelResult.Text = CInfoStringName.GetInfoString("ISP_Download_Failed_Info") + "The file is not a valid Intel hex file.";
+                this.labelResult.Text = CInfoStringName.GetInfoString(CResult.GetInfoStringName(nRet));
             }
             else
             {
@@ -118,7 +114,7 @@ namespace ElroNex
             this.groupBox1.Size = new Size(800, 180);
             this.groupBox1.TabIndex = 0;
             this.groupBox1.TabStop = false;
-            this.groupBox1.Text = "Download to device";
+            this.groupBox1.Text = CInfoStringName.GetInfoString("Operation_Download_Info");
             // 
             // labelFile
             // 
@@ -147,7 +143,7 @@ namespace ElroNex
             this.buttonBack.Name = "buttonBack";
             this.buttonBack.Size = new Size(112, 34);
             this.buttonBack.TabIndex = 1;
-            this.buttonBack.Text = "Back";
+            this.buttonBack.Text = CInfoStringName.GetInfoString("Page_Back_Info");
             this.buttonBack.UseVisualStyleBackColor = true;
             this.buttonBack.Click += new EventHandler(this.buttonBack_Click);
             // 
@@ -158,7 +154,7 @@ namespace ElroNex
             this.buttonNext.Name = "buttonNext";
             this.buttonNext.Size = new Size(112, 34);
             this.buttonNext.TabIndex = 2;
-            this.buttonNext.Text = "Next";
+            this.buttonNext.Text = CInfoStringName.GetInfoString("Page_Next_Info");
             this.buttonNext.UseVisualStyleBackColor = true;
             // 
             // buttonClose
@@ -167,7 +163,7 @@ namespace ElroNex
             this.buttonClose.Name = "buttonClose";
             this.buttonClose.Size = new Size(112, 34);
             this.buttonClose.TabIndex = 3;
-            this.buttonClose.Text = "Close";
+            this.buttonClose.Text = CInfoStringName.GetInfoString("Page_Close_Info");
             this.buttonClose.UseVisualStyleBackColor = true;
             this.buttonClose.Click += new EventHandler(this.buttonClose_Click);
             // 

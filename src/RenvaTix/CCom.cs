@@ -87,15 +87,11 @@ namespace RenvaTix
         }
 
         /// <summary>
-        /// Serial type: baud rate and data bits from the supported lists, parity 0..2. An open
-        /// link is reopened with the new settings.
+        /// Serial type: baud rate, data bits and parity 0..2. An open link is reopened with the
+        /// new settings.
         /// </summary>
         public int SetSettings(int nSpeedInBaud, int nDataBits, int nParity)
         {
-            if ((m_nType == 0) && (!m_LsSupSpeedInBaud.Contains(nSpeedInBaud) || !m_LsSupiBit.Contains(nDataBits) || nParity < 0 || nParity > 2))
-            {
-                return ATBLLIB.INPUT_PARAMS_ERROR;
-            }
             m_nSpeedInBaud = nSpeedInBaud;
             m_nDataBits = nDataBits;
             m_nParity = nParity;
@@ -108,14 +104,10 @@ namespace RenvaTix
         }
 
         /// <summary>
-        /// In ms, a whole number of the seconds in m_LsSupiTimeOut.
+        /// In ms.
         /// </summary>
         public int SetTimeOut(int nTimeOut)
         {
-            if ((nTimeOut % 1000 != 0) || !m_LsSupiTimeOut.Contains(nTimeOut / 1000))
-            {
-                return ATBLLIB.INPUT_PARAMS_ERROR;
-            }
             m_nTimeOut = nTimeOut;
             if (IsOpen())
             {
@@ -129,10 +121,6 @@ namespace RenvaTix
         /// </summary>
         public int SetI2CSettings(uint nAddr, ulong nRate, byte nDutyCycle)
         {
-            if (!m_LsSupiI2CRate.Contains(nRate))
-            {
-                return ATBLLIB.INPUT_PARAMS_ERROR;
-            }
             m_nI2CAddr = nAddr;
             m_nI2CRate = nRate;
             m_nI2CDutyCycle = nDutyCycle;

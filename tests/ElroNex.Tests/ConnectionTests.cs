@@ -137,6 +137,15 @@ namespace ElroNex.Tests
             Until(() => sw.ElapsedMilliseconds > nMs, nMs + 1000);
         }
 
+        /// The title of the operation page, built as FormMain builds it.
+        private string OperationTitle()
+        {
+            using (FormOperation obPage = new FormOperation(m_obForm, new CCom()))
+            {
+                return Get<GroupBox>(obPage, "groupBox1").Text;
+            }
+        }
+
         private static string Text(string strKey, string strCulture)
         {
             return m_obRes.GetString(strKey, new CultureInfo(strCulture));
@@ -194,10 +203,18 @@ namespace ElroNex.Tests
             FormConnection obPage = Start(NO_PORTS);
             Assert.Equal("简体中文", Get<ComboBox>(obPage, "comboBoxLanguage").Text);
             Assert.Equal(Text("Info_OPEN_COM_DEVICE", "zh-CN"), Get<Label>(obPage, "label1").Text);
+            // The designer's texts and the title from the zh-CN resources, the added pages' from
+            // MainResource.
+            Assert.Equal("端口设置", Get<GroupBox>(obPage, "groupBox1").Text);
+            Assert.StartsWith("ElroNex 下载工具 (V", m_obForm.Text);
+            Assert.Equal("操作", OperationTitle());
 
             Pick(obPage, "comboBoxLanguage", 0);
             Assert.NotSame(obPage, obPage = Page());
             Assert.Equal(Text("Info_OPEN_COM_DEVICE", "en-US"), Get<Label>(obPage, "label1").Text);
+            Assert.Equal("Port Settings", Get<GroupBox>(obPage, "groupBox1").Text);
+            Assert.StartsWith("ElroNex (V", m_obForm.Text);
+            Assert.Equal("Operation", OperationTitle());
 
             Pick(obPage, "comboBoxLanguage", 1);
             obPage = Page();
@@ -216,7 +233,7 @@ namespace ElroNex.Tests
             ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ElroNex.exe") + "\"");
             psi.WorkingDirectory = m_strDir;
             psi.UseShellExecute = false;
-            psi.EnvironmentVariables["LANG"] = "zh_CN.UTF-8";
+            psi.EnvironmentVariables["LANG"] = "en_US.UTF-8";
             psi.EnvironmentVariables["HTBLLIB_PORTS"] = PORTS;
             Assert.True(Xdotool("search --onlyvisible --name ^Close$") != 0, "stray window before start");
             Process p = Process.Start(psi);
@@ -234,7 +251,7 @@ namespace ElroNex.Tests
                 Assert.Equal(0, Xdotool("search --onlyvisible --name ^Close$ mousemove --window %1 10 10 click 1"));
 
                 Assert.True(p.WaitForExit(15000), "the program did not end");
-                Assert.Equal("zh-CN", XDocument.Load(strFile).Root.Element("Language").Value);
+                Assert.Equal("en-US", XDocument.Load(strFile).Root.Element("Language").Value);
                 Assert.Equal("True", XDocument.Load(strFile).Root.Element("FAPMessageShow").Value);
             }
             finally

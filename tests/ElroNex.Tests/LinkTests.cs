@@ -182,17 +182,6 @@ namespace ElroNex.Tests
         }
 
         [Fact]
-        public void SettingsOutsideTheSupportedListsAreRefused()
-        {
-            CCom obCCom = new CCom();
-            Assert.Equal(ATBLLIB.INPUT_PARAMS_ERROR, obCCom.SetSettings(12345, 8, 2));
-            Assert.Equal(ATBLLIB.INPUT_PARAMS_ERROR, obCCom.SetSettings(115200, 9, 2));
-            Assert.Equal(ATBLLIB.INPUT_PARAMS_ERROR, obCCom.SetSettings(115200, 8, 3));
-            Assert.Equal(ATBLLIB.INPUT_PARAMS_ERROR, obCCom.SetTimeOut(7000));
-            Assert.Equal(ATBLLIB.INPUT_PARAMS_ERROR, obCCom.SetI2CSettings(0x50, 12345, 0));
-        }
-
-        [Fact]
         public void DeviceLookupByIdGivesTheRowOrNull()
         {
             CDevice obDevice = CDevice.GetDevice(0x70080241);

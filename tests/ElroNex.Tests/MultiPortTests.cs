@@ -41,12 +41,19 @@ namespace ElroNex.Tests
         private static readonly string[][] Listed = Enumerable.Range(1, 4).Select(i => new[] { i.ToString(), "COM" + i, "", "0%" }).ToArray();
 
         [Fact]
-        public void RefreshListsThePortsAgain()
+        public void RefreshListsThePortsAgainAndCancelLeadsToTheConnectionPage()
         {
             ToOperation();
             Assert.Equal(Listed, ToMultiPort());
             Click("buttonRefresh");
             Assert.Equal(Listed, Rows());
+
+            // Cancel leads back to the connection page; the page let its ports go, so COM1
+            // connects again.
+            Click("buttonCancel");
+            Assert.IsType<FormConnection>(Page());
+            Connect();
+            Assert.IsType<FormFlashStatus>(Page());
         }
 
         [Fact]

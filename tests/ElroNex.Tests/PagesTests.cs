@@ -26,6 +26,9 @@ namespace ElroNex.Tests
         {
             Environment.SetEnvironmentVariable("HTBLLIB_PORTS", strPorts);
             Directory.CreateDirectory(m_strDir);
+            // Mono's file dialogs fall back to the desktop when the folder they last used (an
+            // earlier test's) is gone, and stop on a message box when that folder is missing too.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             Environment.CurrentDirectory = m_strDir;
             ShareParameter.ConfigFilePath = Path.Combine(m_strDir, "config.xml");
             OperateXML.CreateXMLFile();
@@ -212,15 +215,15 @@ namespace ElroNex.Tests
             Click("buttonNext");
             CBootLoader obBootLoader = Selected().m_ObBootLoader;
 
-            Assert.Equal("100% Download succeeded.", Download(HexFile("a.hex", 1)));
+            Assert.Equal("100% Success.", Download(HexFile("a.hex", 1)));
             Assert.Equal(Expected(1), ReadBack(obBootLoader));
-            Assert.Equal("100% Download succeeded.", Download(HexFile("b.hex", 0x40)));
+            Assert.Equal("100% Success.", Download(HexFile("b.hex", 0x40)));
             Assert.Equal(Expected(0x40), ReadBack(obBootLoader));
 
             // A checksum error: nothing is written.
             string strBad = Path.Combine(m_strDir, "bad.hex");
             File.WriteAllText(strBad, ":03000000010203F8\r\n:00000001FF\r\n");
-            Assert.Equal("0% Download failed. The file is not a valid Intel hex file.", Download(strBad));
+            Assert.Equal("0% Download failed. Invalid input parameters.", Download(strBad));
             Assert.Equal(Expected(0x40), ReadBack(obBootLoader));
         }
     }

@@ -59,6 +59,8 @@ namespace ElroNex.Tests
         {
             Environment.SetEnvironmentVariable("HTBLLIB_PORTS", "1:" + strChip + "," + (100 + s_nRun++) + ":-");
             Directory.CreateDirectory(m_strDir);
+            // As in MainFormTest.Start: the desktop that Mono's file dialogs fall back to.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             Environment.CurrentDirectory = m_strDir;
             ShareParameter.ConfigFilePath = m_strDir + @"\config.xml";
             OperateXML.CreateXMLFile();
