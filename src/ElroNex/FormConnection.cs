@@ -152,6 +152,12 @@ namespace ElroNex
             {
                 CComManager.SetInterfaceType(4);
             }
+            // The DFU type may have suspended the refresh thread while it held the mutex, so it
+            // runs again before the wait.
+            if ((RefreshComPortThread.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
+            {
+                RefreshComPortThread.Resume();
+            }
             RefreshMutex.WaitOne();
 
             comboBoxPortName.Items.Clear();
@@ -602,9 +608,9 @@ namespace ElroNex
                     ShowInfo("Info_Com_CantOpen", false);
                     return false;
                 }
-                // The combo index is used as an index into m_lsCCom, so the combo must list ports
-                // in the same order as the list.
-                m_obCCom = m_lsCCom.ElementAt(comboBoxPortName.SelectedIndex);
+                // The link is picked by the name the combo shows: the combo leaves out unnamed
+                // entries, and the refresh thread may have replaced m_lsCCom since it was filled.
+                m_obCCom = m_lsCCom.First(c => c.m_StrPortName == comboBoxPortName.Text);
                 nRet = m_obCCom.SetSettings(Convert.ToInt32(comboBoxBaudRate.Text), Convert.ToInt32(comboBoxDataBits.Text), comboBoxParity.SelectedIndex);
                 if (nRet != 0)
                 {
@@ -669,7 +675,7 @@ namespace ElroNex
                     ShowInfo("Info_Com_CantOpen", false);
                     return false;
                 }
-                m_obCCom = m_lsCCom.ElementAt(comboBoxPortName.SelectedIndex);
+                m_obCCom = m_lsCCom.First(c => c.m_StrPortName == comboBoxPortName.Text);
                 // The I2C parameters are applied before the serial settings and Open(). The
                 // address is parsed as hex.
                 m_obCCom.SetI2CSettings(Convert.ToUInt32(textBox_addr.Text, 16), UInt64.Parse(comboBox_rate.Text), (byte)comboBox_dutyCycle.SelectedIndex);
@@ -702,7 +708,7 @@ namespace ElroNex
                     ShowInfo("Info_Com_CantOpen", false);
                     return false;
                 }
-                m_obCCom = m_lsCCom.ElementAt(comboBoxPortName.SelectedIndex);
+                m_obCCom = m_lsCCom.First(c => c.m_StrPortName == comboBoxPortName.Text);
                 // Fixed serial settings and timeout, as for index 2.
                 nRet = m_obCCom.SetSettings(500, 8, 2);
                 if (nRet != 0)
@@ -771,6 +777,8 @@ namespace ElroNex
                     if (nRet != 0)
                     {
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
+                        EnableNextButton(true, false);
+                        cp.m_autoEvent.Set();
                         return;
                     }
                 }
@@ -804,6 +812,8 @@ namespace ElroNex
                     if (nRet != 0)
                     {
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
+                        EnableNextButton(true, false);
+                        cp.m_autoEvent.Set();
                         return;
                     }
                 }
@@ -826,6 +836,8 @@ namespace ElroNex
                     if (nRet != 0)
                     {
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
+                        EnableNextButton(true, false);
+                        cp.m_autoEvent.Set();
                         return;
                     }
                 }
@@ -1015,6 +1027,14 @@ namespace ElroNex
                 {
                     if ((RefreshComPortThread.ThreadState == (ThreadState.Background | ThreadState.Aborted)) || (RefreshComPortThread.ThreadState == (ThreadState.Background | ThreadState.Unstarted)))
                     {
+                        // A thread that has ended can't be started again, so an aborted one is
+                        // replaced.
+                        if (RefreshComPortThread.ThreadState == (ThreadState.Background | ThreadState.Aborted))
+                        {
+                            RefreshComPortThread = new Thread(new ParameterizedThreadStart(RefreshComPortName));
+                            RefreshComPortThread.Priority = ThreadPriority.Lowest;
+                            RefreshComPortThread.IsBackground = true;
+                        }
                         RefreshComPortThread.Start(null);
                     }
                     else if ((RefreshComPortThread.ThreadState == (ThreadState.Background | ThreadState.Suspended)))
@@ -1144,7 +1164,7 @@ namespace ElroNex
                 SetComPortDisp(false);
                 SetDFUPortDisp(false);
                 SetPortNameDisp(true);
-                SetI2CPortDisp(false);
+                SetI2CPortDisp(true);
                 label1.Text = CInfoStringName.GetInfoString("Info_OPEN_I2C_DEVICE");
             }
             InitInterface();

@@ -128,6 +128,7 @@ namespace ElroNex
                 // The chosen path is saved so that Init shows it the next time the dialog opens.
                 CConfig.SetDownloadPath(fileName, true);
             }
+            openFileDialog.Dispose();
         }
 
         private void DownloadToDevice(string strDownPathFile)

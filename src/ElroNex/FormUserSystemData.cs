@@ -1801,6 +1801,7 @@ namespace ElroNex
             // selected, so typing replaces the old value.
             m_DGVTxt = (DataGridViewTextBoxEditingControl)e.Control;
             m_DGVTxt.SelectAll();
+            m_DGVTxt.KeyPress -= new KeyPressEventHandler(this.textBoxData_KeyPress);   //the grid reuses its editing control
             m_DGVTxt.KeyPress += new KeyPressEventHandler(this.textBoxData_KeyPress);
         }
         private void button_Clear_Click(object sender, EventArgs e)

@@ -77,8 +77,7 @@ namespace RenvaTix
 				try
 				{
 					ServicePointManager.SecurityProtocol
-						= SecurityProtocolType.Ssl3
-						| SecurityProtocolType.Tls
+						= SecurityProtocolType.Tls
 						| SecurityProtocolType.Tls11
 						| SecurityProtocolType.Tls12
 						;
@@ -89,10 +88,10 @@ namespace RenvaTix
 				    return false;
 				}
 			}
+			FileStream loFs=null;
 			try
 			{
 				Stream myStreamh;
-				FileStream loFs;
 				int readlen;
 				try
 				{
@@ -156,6 +155,10 @@ namespace RenvaTix
 					httpReq.Abort();
 					httpReq = null;
 				}
+				if(loFs!=null)
+				{
+				loFs.Close();
+				}
 				errorInfo=Ee.ToString();
 				return false;
 			}
@@ -166,7 +169,7 @@ namespace RenvaTix
 		{
 		if(!StrUrl.StartsWith("https"))
 		{
-			StrUrl=StrUrl.Replace("http","https");
+			StrUrl=System.Text.RegularExpressions.Regex.Replace(StrUrl,"^http:","https:");
 		}
 		if(Download_ResumeBreakPoint_sub(StrUrl,DirectName,DownloadLength,out errorInfo))
 		{
@@ -193,8 +196,7 @@ namespace RenvaTix
 				try
 				{
 					ServicePointManager.SecurityProtocol
-						= SecurityProtocolType.Ssl3
-						| SecurityProtocolType.Tls
+						= SecurityProtocolType.Tls
 						| SecurityProtocolType.Tls11
 						| SecurityProtocolType.Tls12
 						;
@@ -284,6 +286,10 @@ namespace RenvaTix
                 myReqh=(HttpWebResponse)httpReq.GetResponse();
 			}
 
+			if(nowLen>0 && myReqh.StatusCode!=HttpStatusCode.PartialContent)//服务器未按Range续传,发来整个文件,则从头写入
+			{
+				myFs.SetLength(0); currentn=0;
+			}
 			Streamh = myReqh.GetResponseStream();//向服务器请求,获得服务器的回应数据流 
 			//设定读取超时为10000ms(10s)
 			Streamh.ReadTimeout = DOWNLOAD_UPGRADEFILE_TIMEOUT;

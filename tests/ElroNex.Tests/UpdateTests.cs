@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
+using RenvaTix;
 using Xunit;
 
 namespace ElroNex.Tests
@@ -156,6 +158,7 @@ namespace ElroNex.Tests
                 Assert.Contains(strHome, strText);
                 Assert.EndsWith("ElroNex_V2.0.8.zip", strText);
                 Assert.Equal(File.ReadAllBytes(strSite + "/ElroNex_V2.0.8.zip"), File.ReadAllBytes(strSaved));
+                Assert.Equal((SecurityProtocolType)0, ServicePointManager.SecurityProtocol & SecurityProtocolType.Ssl3);
                 Click(obDone, "OK");
                 Assert.True(Until(() => !obProgress.Visible));
             }
@@ -163,6 +166,43 @@ namespace ElroNex.Tests
             {
                 obServer.Kill();
                 File.Delete(strSaved);
+            }
+        }
+
+        // A server that ignores "Range" sends the whole file again (200): a partial file left by
+        // an earlier download is written over, not appended to.
+        [Fact]
+        public void ResumeFromAServerIgnoringTheRangeWritesTheFileOver()
+        {
+            byte[] data = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
+            TcpListener obFree = new TcpListener(IPAddress.Loopback, 0);
+            obFree.Start();
+            string strUrl = "http://localhost:" + ((IPEndPoint)obFree.LocalEndpoint).Port + "/download/";
+            obFree.Stop();
+            HttpListener obServer = new HttpListener();
+            obServer.Prefixes.Add(strUrl);
+            obServer.Start();
+            obServer.BeginGetContext(r =>
+            {
+                HttpListenerResponse obResponse = obServer.EndGetContext(r).Response;
+                obResponse.ContentLength64 = data.Length;
+                obResponse.OutputStream.Write(data, 0, data.Length);
+                obResponse.Close();
+            }, null);
+            string strDir = NewDir() + "/", strFile;
+            File.WriteAllBytes(strDir + "tool.zip", data.Take(1000).ToArray());
+            CInfoStringName.SetResource("ElroNex.MainResource", typeof(MainResource));
+            URLDownload obDownload = new URLDownload();
+            obDownload.SetShowProgressPersentEvent((m, c) => { });
+            obDownload.SetShowProgressInformationEvent(s => { });
+            try
+            {
+                Assert.True(obDownload.Download_ResumeBreakPoint_sub(strUrl + "tool.zip", strDir, data.Length, out strFile));
+                Assert.Equal(data, File.ReadAllBytes(strFile));
+            }
+            finally
+            {
+                obServer.Close();
             }
         }
 
