@@ -50,7 +50,7 @@ namespace ElroNex
         private void InitCom(bool bRefreshCom)
         {
             // A refresh re-reads the port list; otherwise the existing list is reused.
-            if ((this.m_lsCCom == null) | bRefreshCom)
+            if ((this.m_lsCCom == null) || bRefreshCom)
             {
                 // The rows' own ports are released first, or the new listing can't open them.
                 this.m_lsCCom?.ForEach(c => c.Close());
@@ -68,15 +68,15 @@ namespace ElroNex
             this.listViewMain.BeginUpdate();
             this.listViewMain.Items.Clear();
             int index = 1;
-            foreach (CCom com2 in this.m_lsCCom)
+            foreach (CCom com in this.m_lsCCom)
             {
                 ListViewItem itm = new ListViewItem();
-                itm.SubItems.Add(com2.m_StrPortName);
+                itm.SubItems.Add(com.m_StrPortName);
                 itm.SubItems.Add("");
                 itm.SubItems.Add("0%");
                 // A Status sub-item is added only on failure, so opened rows have no fifth
                 // sub-item.
-                if (com2.Open() != 0)
+                if (com.Open() != 0)
                 {
                     itm.SubItems.Add("Open COM failed");
                 }
@@ -95,7 +95,7 @@ namespace ElroNex
             {
                 // Row i matches list entry i because InitCom adds exactly one row per CCom, in
                 // list order; this lookup relies on that.
-                if (this.m_lsCCom.ElementAt<CCom>(i).m_StrPortName == ("COM" + nPortNum.ToString()))
+                if (this.m_lsCCom.ElementAt(i).m_StrPortName == ("COM" + nPortNum.ToString()))
                 {
                     break;
                 }
@@ -105,13 +105,10 @@ namespace ElroNex
                 // SubItems[3] is the Progress column: No. is 0, Port 1, Baud Rate 2.
                 this.listViewMain.Items[i].SubItems[3].Text = j.ToString() + "%";
             };
-            do
-            {
-            }
-            while (!this.IsHandleCreated);
+            while (!this.IsHandleCreated) { }
             // BeginInvoke runs the update on the UI thread that owns the list view, so this method
             // can be called from a port's worker thread.
-            this.listViewMain.BeginInvoke(action, new object[] { iPercent });
+            this.listViewMain.BeginInvoke(action, iPercent);
         }
 
         public void OpenDownloadFileDialog()
