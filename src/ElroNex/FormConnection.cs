@@ -410,19 +410,13 @@ namespace ElroNex
 
                 CComManager.SetInterfaceType(2);
                 byte DeviceNum = 99;
-                ushort[] vid = new ushort[255];
-                ushort[] pid = new ushort[255];
-                // One block of 255 × 255 = 65025 chars. That covers up to 255 devices, since
-                // DeviceNum is a byte, each with a 255-char slot for its name.
-                char[] devicename = new char[65025];
-           
-                for(int j = 0; j < 65025;j++)
-                {
-                    devicename[j] = Convert.ToChar('\0');
-                }
+                ushort[] vid = new ushort[ATBLLIB.MAX_INTERFACE_NUMS];
+                ushort[] pid = new ushort[ATBLLIB.MAX_INTERFACE_NUMS];
+                // One block of 255 × 255 chars. That covers up to 255 devices, since DeviceNum is
+                // a byte, each with a 255-char slot for its name.
                 DeviceNameInfo dname = new DeviceNameInfo();
-                dname.deviceInfo = new char[65025];
-                string[] serialname = new string[255];
+                dname.deviceInfo = new char[ATBLLIB.MAX_INTERFACE_NUMS * ATBLLIB.MAX_SERIALNAME_NUMS];
+                string[] serialname = new string[ATBLLIB.MAX_INTERFACE_NUMS];
 
                 int result = ATBLLIB.ATBL_GetATDeviceList(out DeviceNum, vid, pid, out dname);
                 // On a nonzero result the list view keeps its old rows while m_lsCCom has just
@@ -434,15 +428,15 @@ namespace ElroNex
 
                 for (int i = 0; i < DeviceNum; i++)
                 {
-                    for (int j = 0; j < 255; j++)
+                    for (int j = 0; j < ATBLLIB.MAX_SERIALNAME_NUMS; j++)
                     {
                         // Name i starts at i * 255, so the third device starts at 510. A name ends
                         // at the first NUL or after 255 chars.
-                        if (dname.deviceInfo[(i * 255) + j] == '\0')
+                        if (dname.deviceInfo[(i * ATBLLIB.MAX_SERIALNAME_NUMS) + j] == '\0')
                         {
                             break;
                         }
-                        serialname[i] += (dname.deviceInfo[(i * 255) + j]);
+                        serialname[i] += (dname.deviceInfo[(i * ATBLLIB.MAX_SERIALNAME_NUMS) + j]);
                     }
                 }
                
@@ -748,13 +742,11 @@ namespace ElroNex
 
             // With no bootloader object the handshake is skipped, and the link is handed to the
             // main form as it is.
-            CBootLoader m_obBootLoader = obCCom.m_ObBootLoader;
-            if (m_obBootLoader != null)
+            CBootLoader obBootLoader = obCCom.m_ObBootLoader;
+            if (obBootLoader != null)
             {
                 if (comboBox_PortType.SelectedIndex == 0)
                 {
-                    int nTimeOut = Convert.ToInt32(comboBoxTimeout.Text);
-
                     if (nRet != 0)
                     {
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
@@ -763,7 +755,7 @@ namespace ElroNex
                     // A failed handshake re-enables Next and frees the event here. Connect() still
                     // returns true after this path, so buttonNext_Click does not re-enable the
                     // button.
-                    nRet = m_obBootLoader.Connect();
+                    nRet = obBootLoader.Connect();
                     if (nRet != 0)
                     {
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
@@ -784,7 +776,7 @@ namespace ElroNex
                 }
                 else if (comboBox_PortType.SelectedIndex == 1)
                 {
-                    nRet = m_obBootLoader.Connect();
+                    nRet = obBootLoader.Connect();
                     if (nRet != 0)
                     {
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
@@ -800,7 +792,7 @@ namespace ElroNex
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
                         return;
                     }
-                    nRet = m_obBootLoader.Connect();
+                    nRet = obBootLoader.Connect();
                     if (nRet != 0)
                     {
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
@@ -824,7 +816,7 @@ namespace ElroNex
                         ShowInfo(CResult.GetInfoStringName(nRet), false);
                         return;
                     }
-                    nRet = m_obBootLoader.Connect();
+                    nRet = obBootLoader.Connect();
                     if (nRet != 0)
                     {
                         ShowInfo(CResult.GetInfoStringName(nRet), false);

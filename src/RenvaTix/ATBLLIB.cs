@@ -190,7 +190,7 @@ public static class ATBLLIB
     public static extern Byte ATBL_EnableBank3(IntPtr hCOM, Byte FlashType, UInt32 FlashSize, UInt32 FlashDA);
 
     [DllImport("HTBLLIB.dll", CallingConvention = CallingConvention.Cdecl)]
-	public static extern byte ATBL_GetATDeviceList(out byte num,ushort[] vidlist, ushort[]oidlist,out DeviceNameInfo seriallist);
+	public static extern byte ATBL_GetATDeviceList(out byte num,ushort[] vidlist, ushort[]pidlist,out DeviceNameInfo seriallist);
 	[DllImport("HTBLLIB.dll", CallingConvention = CallingConvention.Cdecl)]
     public static extern Byte ATBL_FreeDevicesList();
 
