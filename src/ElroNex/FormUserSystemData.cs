@@ -154,8 +154,7 @@ namespace ElroNex
             {
                 // The version is bits 4 to 6 of UID byte 9; for example, 0x35 gives 3. It chooses
                 // which EOPB0 encoding InitEOPB0 and the SRAM combo handler use.
-                byte mcuMash = (byte)((uid[9] >> 4) & 0x07);
-                m_413MCUMashVersion = mcuMash;
+                m_413MCUMashVersion = (byte)((uid[9] >> 4) & 0x07);
             }
             else
             {
@@ -715,7 +714,7 @@ namespace ElroNex
                 }
   
                 // The bank 3 flag is true only when the device reported a non-zero bank 3 size.
-                checkBoxSelectAll.Checked = m_obUserSystemData.GetAllSectorsISEPPStatus(m_Bank3Szie == 0 ? false : true);
+                checkBoxSelectAll.Checked = m_obUserSystemData.GetAllSectorsISEPPStatus(m_Bank3Szie != 0);
             }
         }
         /// <summary>
@@ -775,7 +774,7 @@ namespace ElroNex
                         CInfoStringName.GetInfoString("Messagebox_Confirm_Info"),
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Asterisk);
-                    checkBoxSelectAll.Checked = m_obUserSystemData.GetAllSectorsISEPPStatus(m_Bank3Szie == 0 ? false : true);
+                    checkBoxSelectAll.Checked = m_obUserSystemData.GetAllSectorsISEPPStatus(m_Bank3Szie != 0);
                 }
                 else
                 {
@@ -1174,7 +1173,7 @@ namespace ElroNex
                         textBoxEPP2.Text = m_obUserSystemData.EPP[2].ToString("X2");
                         textBoxEPP3.Text = m_obUserSystemData.EPP[3].ToString("X2");
                     }
-                    checkBoxSelectAll.Checked = m_obUserSystemData.GetAllSectorsISEPPStatus(m_Bank3Szie == 0 ? false : true);
+                    checkBoxSelectAll.Checked = m_obUserSystemData.GetAllSectorsISEPPStatus(m_Bank3Szie != 0);
                     mapingListEPP.RefreshIteamWValue();
                     MessageBox.Show(
                         CInfoStringName.GetInfoString("Info_UserSystemData_Operation_Succeed"),
@@ -1357,7 +1356,7 @@ namespace ElroNex
                 }
             }
 
-            checkBoxSelectAll.Checked = m_obUserSystemData.GetAllSectorsISEPPStatus(m_Bank3Szie == 0 ? false : true);
+            checkBoxSelectAll.Checked = m_obUserSystemData.GetAllSectorsISEPPStatus(m_Bank3Szie != 0);
 
             mapingListEPP.RefreshIteamWValue();
         }
@@ -1373,7 +1372,7 @@ namespace ElroNex
             mapingListEPP.CheckAll(checkBoxSelectAll.Checked);
             if (m_obUserSystemData != null)
             {
-                m_obUserSystemData.SetEPP(checkBoxSelectAll.Checked, m_Bank3Szie == 0?false:true);
+                m_obUserSystemData.SetEPP(checkBoxSelectAll.Checked, m_Bank3Szie != 0);
                 ShareParameter.MCUSERIALS mcuSerials = m_obDevice.m_MCUSerials;
                 if (mcuSerials == ShareParameter.MCUSERIALS.AT32F435 ||
                     mcuSerials == ShareParameter.MCUSERIALS.AT32F437)
